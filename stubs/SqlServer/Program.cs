@@ -13,7 +13,7 @@ db.Open();
 using (var create = db.CreateCommand())
 {
     // SQLite has no IDENTITY; an INTEGER PRIMARY KEY numbers new rows the same way.
-    create.CommandText = Regex.Replace(File.ReadAllText(args.Length > 0 ? args[0] : "src/App_Data/EmployeeDB.sql"),
+    create.CommandText = Regex.Replace(File.ReadAllText(args[0]),
         @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER", RegexOptions.IgnoreCase);
     create.ExecuteNonQuery();
 }
