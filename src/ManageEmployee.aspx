@@ -94,7 +94,7 @@
             <input type="submit" id="btnAddProject" runat="server" value="Add Project" />
             <input type="submit" id="btnAddEmployee" runat="server" value="Add Employee" />
         </div>
-        <asp:GridView ID="gvData" runat="server" ShowHeaderWhenEmpty="true"></asp:GridView>
+        <asp:GridView ID="gvData" runat="server"></asp:GridView>
         <div id="dialog" title="Add Project" style="display: none">
             <asp:Label ID="lblManagerName" runat="server" Text="Manager Name"></asp:Label>
             <input type="text" id="txtManager" /><br />

@@ -23,7 +23,7 @@ namespace jQueryPopUp
 
 
         /// <summary>
-        /// Binds an empty table with the grid's column names so the grid renders its header on
+        /// Binds one empty row with the grid's column names so the grid renders its header on
         /// first load; the rows are filled in the browser from BindEmployees.
         /// </summary>
         public void BindGridWithDummyRow()
@@ -35,7 +35,8 @@ namespace jQueryPopUp
             dt.Columns.Add("Country");
             dt.Columns.Add("ProjectID");
             dt.Columns.Add("ManagerName");
-            // No rows are added, so the grid holds just the column schema.
+            // One empty row, so the grid renders its header; the script replaces it with the employees.
+            dt.Rows.Add();
             gvData.DataSource = dt;
             gvData.DataBind();
         }

@@ -20,13 +20,13 @@ public class ManageEmployeeTests
         list.EnumerateArray().Select(e => e.GetProperty(field).GetString()!).ToArray();
 
     [Fact]
-    public async Task PageShowsTheFormAndTheGridsHeaderWithNoRows()
+    public async Task PageShowsTheFormAndTheGridsHeaderWithADummyRow()
     {
         var html = await Http.GetStringAsync("ManageEmployee.aspx");
         var grid = html[html.IndexOf("id=\"gvData\"")..html.IndexOf("</table>")];
         Assert.Equal(new[] { "ID", "Name", "Email", "Country", "ProjectID", "ManagerName" },
             grid.Split("<th scope=\"col\">").Skip(1).Select(h => h[..h.IndexOf('<')]));
-        Assert.Single(grid.Split("<tr").Skip(1));
+        Assert.Equal(Enumerable.Repeat("&nbsp;", 6), grid.Split("<td>").Skip(1).Select(c => c[..c.IndexOf('<')]));
         foreach (var id in new[] { "txtName", "txtEmail", "ddlCountry", "ddlManager", "ddlProject", "btnAddProject", "btnAddEmployee", "lblManagerName" })
             Assert.Contains($"id=\"{id}\"", html);
     }
