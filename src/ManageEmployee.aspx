@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ManageEmployee.aspx.cs.cs" Inherits="jQueryPopUp.ManageEmployee" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ManageEmployee.aspx.cs" Inherits="jQueryPopUp.ManageEmployee" %>
 
 <!DOCTYPE html>
 <html>
