@@ -64,18 +64,18 @@ namespace jQueryPopUp
                     sda.Fill(dt);
                     foreach (DataRow dr in dt.Rows)
                     {
-                        Employee pc = new Employee();
+                        Employee employee = new Employee();
                         // Throws if ID is DBNull, because ToString gives an empty string that
                         // cannot be parsed.
-                        pc.ID = Convert.ToInt32(dr["ID"].ToString());
-                        pc.Name = dr["Name"].ToString();
-                        pc.Email = dr["Email"].ToString();
-                        pc.Country = dr["Country"].ToString();
+                        employee.ID = Convert.ToInt32(dr["ID"].ToString());
+                        employee.Name = dr["Name"].ToString();
+                        employee.Email = dr["Email"].ToString();
+                        employee.Country = dr["Country"].ToString();
                         // ProjectID is filled with the project name, not the ID, so the client
                         // shows the name in that column.
-                        pc.ProjectID = dr["ProjectName"].ToString();
-                        pc.ManagerName = dr["ManagerName"].ToString();
-                        Employeeslist.Add(pc);
+                        employee.ProjectID = dr["ProjectName"].ToString();
+                        employee.ManagerName = dr["ManagerName"].ToString();
+                        Employeeslist.Add(employee);
                     }
                 }
             }
@@ -104,9 +104,9 @@ namespace jQueryPopUp
                     sda.Fill(dt);
                     foreach (DataRow dr in dt.Rows)
                     {
-                        Employee pc = new Employee();
-                        pc.ManagerName = dr["ProjectLeader"].ToString();
-                        Employeeslist.Add(pc);
+                        Employee employee = new Employee();
+                        employee.ManagerName = dr["ProjectLeader"].ToString();
+                        Employeeslist.Add(employee);
                     }
                 }
             }
@@ -137,11 +137,11 @@ namespace jQueryPopUp
                     sda.Fill(dt);
                     foreach (DataRow dr in dt.Rows)
                     {
-                        Employee pc = new Employee();
+                        Employee employee = new Employee();
                         // Only ProjectID and ProjectName are set; the other fields stay null.
-                        pc.ProjectID = dr["ProjectID"].ToString();
-                        pc.ProjectName = dr["ProjectName"].ToString();
-                        Employeeslist.Add(pc);
+                        employee.ProjectID = dr["ProjectID"].ToString();
+                        employee.ProjectName = dr["ProjectName"].ToString();
+                        Employeeslist.Add(employee);
                     }
                 }
             }
