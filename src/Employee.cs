@@ -12,7 +12,7 @@ namespace jQueryPopUp
         string _Name;
         string _Email;
         string _Country;
-        string _Project;
+        string _ProjectID;
         string _ProjectName;
         string _ManagerName;
 
@@ -42,8 +42,8 @@ namespace jQueryPopUp
         /// </summary>
         public string ProjectID
         {
-            get { return _Project; }
-            set { _Project = value; }
+            get { return _ProjectID; }
+            set { _ProjectID = value; }
         }
         /// <summary>
         /// Set only by BindManagerProject; null elsewhere.
